@@ -1,0 +1,87 @@
+using Acr.UserDialogs;
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+namespace teldera
+{
+    public partial class MainPage : ContentPage
+    {
+        HttpClient _client = new HttpClient();
+        public MainPage()
+        {
+            InitializeComponent();
+        }
+
+
+        protected async Task Verificication()
+        {
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+            {
+                string LinkUrl = "-";
+                try
+                {
+                    LinkUrl = Libraries.MobileConfig.LoginAPILink +
+                        string.Format("?Username={0}&Password={1}",
+                                        Uri.EscapeDataString(this.txtUserName.Text ?? string.Empty),
+                                        Uri.EscapeDataString(this.txtPassword.Text ?? string.Empty));
+
+                    string JsonData = await _client.GetStringAsync(LinkUrl);
+                    if (JsonData == "Accepted")
+                    {
+                        Preferences.Set("username", this.txtUserName.Text);
+                        await this.ProfileDataLoader();
+                        var loginPage = this;
+                        await Navigation.PushAsync(new Views.StudentHome());
+                        Navigation.RemovePage(loginPage);
+                        return;
+
+                    }
+                    else
+                    {
+                        await UserDialogs.Instance.AlertAsync("Access Denied. Please try again [" + JsonData + "]", "OK");
+                    }
+                   
+                }
+                catch (Exception ex)
+                {
+                    await UserDialogs.Instance.AlertAsync("Error!  " + ex.Message, "OK");
+                }
+            }
+            else
+                await UserDialogs.Instance.AlertAsync("Internet Connection Error! Please check", "OK");
+        }
+
+        protected async Task ProfileDataLoader()
+        {
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+            {
+                string LinkUrl = "-";
+                try
+                {
+                    LinkUrl = Libraries.MobileConfig.AppLink +
+                        string.Format("?act=studdata&reg={0}",
+                                    Uri.EscapeDataString(Preferences.Get("username","-") ?? string.Empty));
+
+                    string JsonData = await _client.GetStringAsync(LinkUrl);
+                    if (JsonData != "[]")
+                    {
+                        Preferences.Set("userprofile_data",JsonData);                        
+                    }
+                }
+                catch (Exception ex)
+                {
+                   await this.DisplayAlert("Data Error!  ", "[" + ex.Message + "]", "Ok");
+                }
+            }
+        }
+
+        async void cmdLogin_Clicked(object sender, EventArgs e)
+        {
+            using (var dialog = UserDialogs.Instance.Loading("Authenticating...", null, null, true, null))
+             { await Verificication(); }
+        }
+    }
+}
