@@ -2,6 +2,7 @@
 // FormsAppCompatActivity. Pages are not rendered natively: Screen draws them as text.
 using System;
 using System.IO;
+using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
@@ -97,6 +98,25 @@ namespace Xamarin.Forms.Platform.Android
 
         public Ticker CreateTicker() => throw new NotSupportedException("no animations on a text screen");
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage here");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStorage();
+    }
+
+    class IsolatedStorage : IIsolatedStorageFile
+    {
+        readonly IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
+
+        public Task CreateDirectoryAsync(string path) => Task.Run(() => store.CreateDirectory(path));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(store.DirectoryExists(path));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(store.FileExists(path));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(store.GetLastWriteTime(path));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
+            Task.FromResult<Stream>(store.OpenFile(path, mode, access));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(store.OpenFile(path, mode, access, share));
     }
 }

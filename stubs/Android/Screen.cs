@@ -37,13 +37,15 @@ namespace Xamarin.Forms.Platform.Android
         {
             app = application;
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (_, a) =>
-                Ask($"[dialog] {a.Title}: {a.Message}", new[] { a.Accept, a.Cancel }, false, answer => a.SetResult(answer == a.Accept)));
+                Ask($"[dialog] {Heading(a.Title)}{a.Message}", new[] { a.Accept, a.Cancel }, false, answer => a.SetResult(answer == a.Accept)));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (_, a) =>
                 Ask($"[action sheet] {a.Title}:", a.Buttons.Append(a.Destruction).Append(a.Cancel).ToArray(), false, a.SetResult));
             MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (_, a) =>
-                Ask($"[prompt] {a.Title}: {a.Message}", new[] { a.Accept, a.Cancel }, true, answer => a.SetResult(answer == a.Cancel ? null : answer)));
+                Ask($"[prompt] {Heading(a.Title)}{a.Message}", new[] { a.Accept, a.Cancel }, true, answer => a.SetResult(answer == a.Cancel ? null : answer)));
             Looper.Idle += OnIdle;
         }
+
+        static string Heading(string title) => string.IsNullOrEmpty(title) ? "" : title + ": ";
 
         static void Ask(string text, string[] buttons, bool freeText, Action<string> answer)
         {

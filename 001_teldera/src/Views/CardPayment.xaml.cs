@@ -69,11 +69,11 @@ namespace teldera.Views
             }
 
 
-            // Values are concatenated without encoding, so a space, '&' or '#' in the name, amount
-            // or comment changes the query string.
+            // Each value is percent-encoded so that a space, '&' or '#' in the name, amount or
+            // comment cannot split or add query parameters.
             string url = "https://eportal.campus.example/COOPERP/mobile/mobile_cardpay.aspx?regno="
 
-                + Preferences.Get("regno", "-") + "&name=" + Preferences.Get("myname", "-") + "&amount=" + txtAmount.Text + "&currency=" + txtCurrency.SelectedItem.ToString() + "&comments=" + txtComments.Text;
+                + Uri.EscapeDataString(Preferences.Get("regno", "-") ?? "") + "&name=" + Uri.EscapeDataString(Preferences.Get("myname", "-") ?? "") + "&amount=" + Uri.EscapeDataString(txtAmount.Text ?? "") + "&currency=" + txtCurrency.SelectedItem.ToString() + "&comments=" + Uri.EscapeDataString(txtComments.Text ?? "");
             await Xamarin.Essentials.Launcher.OpenAsync(new Uri(url));
         }
     }

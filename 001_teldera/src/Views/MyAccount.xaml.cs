@@ -51,9 +51,27 @@ namespace teldera.Views
             });
         }
 
-        private void cmdChangePassword_Clicked(object sender, EventArgs e)
+        private async void cmdChangePassword_Clicked(object sender, EventArgs e)
         {
-            
+            // A cancelled prompt returns null and ends the change.
+            var oldPassword = await DisplayPromptAsync(MobileConfig.AppName, "Current password");
+            if (oldPassword == null) return;
+            var newPassword = await DisplayPromptAsync(MobileConfig.AppName, "New password");
+            if (newPassword == null || Connectivity.NetworkAccess != NetworkAccess.Internet) return;
+            try
+            {
+                using (UserDialogs.Instance.Loading("Loading..."))
+                {
+                    var uri = MobileConfig.AppLink + String.Format("?act=changepass&reg={0}&oldpass={1}&newpass={2}",
+                        Uri.EscapeDataString(Preferences.Get("username", "-") ?? ""), Uri.EscapeDataString(oldPassword), Uri.EscapeDataString(newPassword));
+                    var response = await _client.GetStringAsync(uri);
+                    await DisplayAlert(MobileConfig.AppName, response, "OK");
+                }
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("General Error!  ", ex.Message, "Ok");
+            }
         }
 
         private async void cmdLogout_Clicked(object sender, EventArgs e)
