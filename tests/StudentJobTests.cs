@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Xunit;
 using static teldera.Tests.Phone;
 
@@ -90,7 +91,7 @@ namespace teldera.Tests
                 "type txtComments When & where = exams?", "tap cmdSubmit", "answer OK");
             Assert.Contains("entry txtEmail: amina.nakato@students.example", After(screen, "item dashBoardList 3"));
             Assert.Contains("[dialog] Campus Mobile: Thank you AMINA NAKATO, your enquiry has been received", After(screen, "tap cmdSubmit"));
-            Assert.Contains("from AMINA NAKATO <amina.nakato@students.example>: When & where = exams?", server.Log);
+            Assert.True(SpinWait.SpinUntil(() => server.Log.Contains("from AMINA NAKATO <amina.nakato@students.example>: When & where = exams?"), 5000), server.Log);
         }
 
         [Fact]

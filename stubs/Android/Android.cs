@@ -66,10 +66,10 @@ namespace Android.OS
             {
                 looper.running = true;
                 action();
-                looper.running = false;
-                Interlocked.Exchange(ref looper.lastWork, Environment.TickCount64);
                 if (looper.queue.Count == 0)
                     Idle?.Invoke();
+                Interlocked.Exchange(ref looper.lastWork, Environment.TickCount64);
+                looper.running = false;
             }
         }
 
