@@ -62,7 +62,7 @@ namespace teldera.Tests
         {
             using var phone = new Phone();
             var screen = phone.SignIn(server, Reg, Password, "item dashBoardList 1", "item dashBoardList 2",
-                "pick txtSemester 2", "pick txtStudyYear 2", "pick txtSemester 1");
+                "pick txtSemester 2", "pick txtStudyYear 2", "pick txtSemester 1", "pick txtStudyYear 3");
             var firstSemester = After(screen, "item dashBoardList 2");
             InOrder(firstSemester, "CSC1101: Introduction to Programming", "MTH1101: Discrete Mathematics", "label lbl_gpa: 4.36");
             Assert.DoesNotContain("CSC1201", firstSemester);
@@ -72,6 +72,7 @@ namespace teldera.Tests
             var secondYear = After(screen, "pick txtSemester 1");
             InOrder(secondYear, "CSC2101: Databases", "CSC2102: Operating Systems", "label lbl_gpa: 3.5");
             Assert.DoesNotContain("CSC12", secondYear);
+            Assert.Contains("label lbl_gpa: ***", After(screen, "pick txtStudyYear 3"));
         }
 
         [Fact]
@@ -143,12 +144,12 @@ namespace teldera.Tests
         {
             using var phone = new Phone();
             var visits = new[] { "item dashBoardList 1", "item dashBoardList 2", "back", "item dashBoardList 1", "back", "back",
-                "item dashBoardList 2", "answer View Statement", "back", "item dashBoardList 4" };
+                "item dashBoardList 2", "answer View Statement", "back", "item dashBoardList 4", "tap cmdMyAccount" };
             phone.SignIn(server, Reg, Password, visits);
             var offline = phone.Run(server, true, visits);
             Assert.DoesNotContain("[dialog]", offline);
             InOrder(offline, "label txt_myname: AMINA NAKATO", "label txtbalance: 450,000", "CSC1101: Introduction to Programming",
-                "label: PROVISIONAL", "label lbl_balance: 450,000", "DR. SARAH NAMUTEBI");
+                "label: PROVISIONAL", "label lbl_balance: 450,000", "DR. SARAH NAMUTEBI", "label txt_regno: 21/U/1001");
         }
     }
 }

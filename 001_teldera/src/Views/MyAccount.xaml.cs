@@ -90,9 +90,10 @@ namespace teldera.Views
 
         protected async Task ProfileDataLoader()
         {
-            // Without internet the screen is not refreshed at all and keeps its placeholders.
+            // Without internet the screen shows the profile cached from an earlier visit.
             if (Connectivity.NetworkAccess != NetworkAccess.Internet)
             {
+                RefreshScreen();
                 return;
             }
 

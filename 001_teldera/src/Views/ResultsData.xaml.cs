@@ -121,12 +121,13 @@ namespace teldera.Views
                 //show courses in the data list display
                 lv_resultsList.FlowItemsSource = courses_list;
                 var total_credit_units = 0.0;
+                lbl_gpa.Text = "***";
                 for (var x = 0; x < courses_list.Count; x++)
                 {
                     total_credit_units += courses_list[x].CreditUnits;
 
                     // Each course overwrites the label, so the GPA shown is the last matching
-                    // course's value; with no matches the label keeps its previous text.
+                    // course's value; with no matches the label shows the "***" placeholder.
                     lbl_gpa.Text = courses_list[x].gpa.ToString();
 
                 }
