@@ -14,9 +14,9 @@ namespace Xamarin.Essentials
 {
     public static class Platform
     {
-        internal static Activity CurrentActivity { get; private set; }
-
-        public static void Init(Activity activity, Bundle bundle) => CurrentActivity = activity;
+        public static void Init(Activity activity, Bundle bundle)
+        {
+        }
     }
 
     /// <summary>Kept in LocalApplicationData (XDG_DATA_HOME on Linux), so a second start finds
@@ -27,26 +27,29 @@ namespace Xamarin.Essentials
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
             "teldera", "preferences.json");
 
-        static Dictionary<string, string> Load() =>
+        static readonly Dictionary<string, string> values =
             File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>();
 
-        static void Save(Dictionary<string, string> values)
+        static void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, JsonSerializer.Serialize(values));
         }
 
         public static string Get(string key, string defaultValue) =>
-            Load().TryGetValue(key, out var value) ? value : defaultValue;
+            values.TryGetValue(key, out var value) ? value : defaultValue;
 
         public static void Set(string key, string value)
         {
-            var values = Load();
             values[key] = value;
-            Save(values);
+            Save();
         }
 
-        public static void Clear() => Save(new Dictionary<string, string>());
+        public static void Clear()
+        {
+            values.Clear();
+            Save();
+        }
     }
 
     public enum NetworkAccess
