@@ -1,3 +1,4 @@
+using System.Threading;
 using Xunit;
 using static teldera.Tests.Phone;
 
@@ -44,6 +45,8 @@ namespace teldera.Tests
             var accepted = phone.SignIn(server, "21/U/1001", "pass1001");
             Assert.Contains("== LU Mobile (StudentHome) ==", accepted);
             Assert.Contains("label txt_myname: AMINA NAKATO", accepted);
+            Assert.True(SpinWait.SpinUntil(() => server.Log.Contains("act=studdata"), 5000), server.Log);
+            Assert.DoesNotContain("pass1001", server.Log);
         }
 
         [Fact]
@@ -80,6 +83,8 @@ namespace teldera.Tests
 
             Assert.Contains("Access Denied", phone.SignIn(ownServer, "22/U/2002", "pass2002", "answer Ok"));
             Assert.Contains("(StudentHome)", phone.SignIn(ownServer, "22/U/2002", "n3w & pass"));
+            Assert.True(SpinWait.SpinUntil(() => ownServer.Log.Contains("act=changepass"), 5000), ownServer.Log);
+            Assert.DoesNotContain("n3w", ownServer.Log);
         }
 
         [Fact]

@@ -99,7 +99,7 @@ namespace teldera.Tests
         public void Directory_switches_staff_and_students_searches_and_calls_or_emails_a_contact()
         {
             using var phone = new Phone();
-            var screen = phone.SignIn(server, Reg, Password, "item dashBoardList 4", "tap chk_student", "tap chk_staff",
+            var screen = phone.SignIn(server, Reg, Password, "item dashBoardList 4", "tap chk_student", "tap cmdMyAccount", "back", "tap chk_staff",
                 "type txtSearch wass", "item lv_directory 1", "answer Send Email", "answer OK",
                 "type txtSearch sarah", "item lv_directory 1", "answer Send Email", "item lv_directory 1", "answer Initiate Call");
             var staff = After(screen, "item dashBoardList 4");
@@ -107,6 +107,9 @@ namespace teldera.Tests
             var students = After(screen, "tap chk_student");
             InOrder(students, "checkbox chk_staff: [ ]", "checkbox chk_student: [x]", "AMINA NAKATO", "BRIAN OKELLO");
             Assert.DoesNotContain("SARAH", students);
+            var studentsAgain = After(screen, "back");
+            InOrder(studentsAgain, "checkbox chk_student: [x]", "AMINA NAKATO");
+            Assert.DoesNotContain("SARAH", studentsAgain);
             Assert.Contains("DR. SARAH NAMUTEBI", After(screen, "tap chk_staff"));
             var found = After(screen, "type txtSearch wass");
             Assert.Contains("MR. PETER WASSWA", found);

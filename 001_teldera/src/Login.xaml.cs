@@ -1,5 +1,6 @@
 using Acr.UserDialogs;
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -23,12 +24,15 @@ namespace teldera
                 string LinkUrl = "-";
                 try
                 {
-                    LinkUrl = Libraries.MobileConfig.LoginAPILink +
-                        string.Format("?Username={0}&Password={1}",
-                                        Uri.EscapeDataString(this.txtUserName.Text ?? string.Empty),
-                                        Uri.EscapeDataString(this.txtPassword.Text ?? string.Empty));
+                    LinkUrl = Libraries.MobileConfig.LoginAPILink;
+                    // The credentials go in the POST body, so no URL that is logged holds them.
+                    var credentials = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        { "Username", this.txtUserName.Text ?? string.Empty },
+                        { "Password", this.txtPassword.Text ?? string.Empty }
+                    });
 
-                    string JsonData = await _client.GetStringAsync(LinkUrl);
+                    string JsonData = await (await _client.PostAsync(LinkUrl, credentials)).EnsureSuccessStatusCode().Content.ReadAsStringAsync();
                     if (JsonData == "Accepted")
                     {
                         Preferences.Set("username", this.txtUserName.Text);

@@ -79,10 +79,22 @@ JsonNode Summary(JsonNode student)
     return summary;
 }
 
-app.MapGet("/COOPERP/Mobile/Loginaspx.aspx", (HttpRequest request) =>
-    Student(request.Query["Username"]) is JsonNode s && (string)s["password"] == request.Query["Password"]
+// Passwords come in a POST form, never in the URL.
+app.MapPost("/COOPERP/Mobile/Loginaspx.aspx", async (HttpRequest request) =>
+{
+    var form = await request.ReadFormAsync();
+    return Student(form["Username"]) is JsonNode s && (string)s["password"] == form["Password"]
         ? "Accepted"
-        : "Invalid registration number or password");
+        : "Invalid registration number or password";
+});
+
+app.MapPost("/API/mobileapi.aspx", async (HttpRequest request) =>
+{
+    var form = await request.ReadFormAsync();
+    return (string)request.Query["act"] == "changepass"
+        ? (string)ChangePassword(Student(form["reg"]), form["oldpass"], form["newpass"])
+        : "[]";
+});
 
 app.MapGet("/API/mobileapi.aspx", (HttpRequest request) =>
 {
@@ -97,7 +109,6 @@ app.MapGet("/API/mobileapi.aspx", (HttpRequest request) =>
         "feesledger" when student != null => Ledger(student),
         "directory" => data["directory"][(string)query["cat"] ?? ""]?.DeepClone() ?? new JsonArray(),
         "enquiry" => Enquiry(query["sender_name"], query["sender_email"], query["message"]),
-        "changepass" => ChangePassword(student, query["oldpass"], query["newpass"]),
         _ => new JsonArray()
     };
     return reply is JsonValue text ? Results.Text((string)text) : Results.Text(reply.ToJsonString(), "application/json");

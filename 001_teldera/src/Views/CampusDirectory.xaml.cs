@@ -48,7 +48,7 @@ namespace teldera.Views
            
             using (UserDialogs.Instance.Loading("Loading..."))
             {
-                await DirectoryDataLoader("Staff");
+                await DirectoryDataLoader(chk_student.IsChecked ? "Student" : "Staff");
                 // Needed besides the refresh inside the loader, which runs only after a successful
                 // fetch.
                 RefreshList();
@@ -58,7 +58,7 @@ namespace teldera.Views
         protected async Task DirectoryDataLoader(string stat)
         {
 
-            var GetHttps = new HttpClient();
+            using var GetHttps = new HttpClient();
 
             // Without internet access nothing is fetched and no alert is shown; callers then
             // display whatever list is already saved.

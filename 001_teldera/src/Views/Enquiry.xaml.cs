@@ -52,7 +52,7 @@ namespace teldera.Views
 
         protected async Task SendEnquiry()
         {
-            HttpClient loginClient = new HttpClient();
+            using HttpClient loginClient = new HttpClient();
             // Without internet access nothing is sent and no message is shown, so the tap does
             // nothing.
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)

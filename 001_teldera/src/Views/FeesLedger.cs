@@ -72,7 +72,7 @@ namespace teldera.Views
         {
             // The server is only asked when Internet access is reported; otherwise the cached
             // fees_data stays as it is.
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             /////// Check internet Connection
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {

@@ -62,9 +62,12 @@ namespace teldera.Views
             {
                 using (UserDialogs.Instance.Loading("Loading..."))
                 {
-                    var uri = MobileConfig.AppLink + String.Format("?act=changepass&reg={0}&oldpass={1}&newpass={2}",
-                        Uri.EscapeDataString(Preferences.Get("username", "-") ?? ""), Uri.EscapeDataString(oldPassword), Uri.EscapeDataString(newPassword));
-                    var response = await _client.GetStringAsync(uri);
+                    // The passwords go in the POST body, so no URL that is logged holds them.
+                    var form = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        { "reg", Preferences.Get("username", "-") ?? "" }, { "oldpass", oldPassword }, { "newpass", newPassword }
+                    });
+                    var response = await (await _client.PostAsync(MobileConfig.AppLink + "?act=changepass", form)).EnsureSuccessStatusCode().Content.ReadAsStringAsync();
                     await DisplayAlert(MobileConfig.AppName, response, "OK");
                 }
             }

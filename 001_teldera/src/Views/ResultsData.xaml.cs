@@ -121,14 +121,16 @@ namespace teldera.Views
                 //show courses in the data list display
                 lv_resultsList.FlowItemsSource = courses_list;
                 var total_credit_units = 0.0;
+                var total_grade_points = 0.0;
                 lbl_gpa.Text = "***";
                 for (var x = 0; x < courses_list.Count; x++)
                 {
                     total_credit_units += courses_list[x].CreditUnits;
+                    total_grade_points += courses_list[x].gradept * courses_list[x].CreditUnits;
 
-                    // Each course overwrites the label, so the GPA shown is the last matching
-                    // course's value; with no matches the label shows the "***" placeholder.
-                    lbl_gpa.Text = courses_list[x].gpa.ToString();
+                    // The GPA is the credit-weighted mean of the grade points of the courses so
+                    // far; with no matches the label shows the "***" placeholder.
+                    lbl_gpa.Text = Math.Round(total_grade_points / total_credit_units, 2).ToString();
 
                 }
             }
