@@ -92,7 +92,7 @@ app.MapPost("/API/mobileapi.aspx", async (HttpRequest request) =>
 {
     var form = await request.ReadFormAsync();
     return (string)request.Query["act"] == "changepass"
-        ? (string)ChangePassword(Student(form["reg"]), form["oldpass"], form["newpass"])
+        ? ChangePassword(Student(form["reg"]), form["oldpass"], form["newpass"])
         : "[]";
 });
 
@@ -124,12 +124,12 @@ JsonNode Enquiry(string name, string email, string message)
     }
 }
 
-JsonNode ChangePassword(JsonNode student, string oldPassword, string newPassword)
+string ChangePassword(JsonNode student, string oldPassword, string newPassword)
 {
     if (student == null || (string)student["password"] != oldPassword)
-        return JsonValue.Create("Password not changed: the current password is wrong.");
+        return "Password not changed: the current password is wrong.";
     student["password"] = newPassword;
-    return JsonValue.Create("Password changed successfully.");
+    return "Password changed successfully.";
 }
 
 app.Run();
