@@ -17,14 +17,13 @@ namespace teldera
         }
 
 
-        protected async Task Verificication()
+        protected async Task Verification()
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                string LinkUrl = "-";
                 try
                 {
-                    LinkUrl = Libraries.MobileConfig.LoginAPILink;
+                    string LinkUrl = Libraries.MobileConfig.LoginAPILink;
                     // The credentials go in the POST body, so no URL that is logged holds them.
                     var credentials = new FormUrlEncodedContent(new Dictionary<string, string>
                     {
@@ -37,9 +36,8 @@ namespace teldera
                     {
                         Preferences.Set("username", this.txtUserName.Text);
                         await this.ProfileDataLoader();
-                        var loginPage = this;
                         await Navigation.PushAsync(new Views.StudentHome());
-                        Navigation.RemovePage(loginPage);
+                        Navigation.RemovePage(this);
                         return;
 
                     }
@@ -62,10 +60,9 @@ namespace teldera
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                string LinkUrl = "-";
                 try
                 {
-                    LinkUrl = Libraries.MobileConfig.AppLink +
+                    string LinkUrl = Libraries.MobileConfig.AppLink +
                         string.Format("?act=studdata&reg={0}",
                                     Uri.EscapeDataString(Preferences.Get("username","-") ?? string.Empty));
 
@@ -84,8 +81,8 @@ namespace teldera
 
         async void cmdLogin_Clicked(object sender, EventArgs e)
         {
-            using (var dialog = UserDialogs.Instance.Loading("Authenticating...", null, null, true, null))
-             { await Verificication(); }
+            using (UserDialogs.Instance.Loading("Authenticating...", null, null, true, null))
+             { await Verification(); }
         }
     }
 }

@@ -28,15 +28,15 @@ namespace teldera.Views
         private async void cmdShare_Clicked(object sender, EventArgs e)
         {
 
-            var status = "";
+            var link = "";
             // Only Android gets a store link; other platforms share the text with an empty Uri.
             if(DeviceInfo.Platform.ToString() == "Android")
             {
-                status = "https://play.google.com/store/apps/details?id=YOUR_APP_ID";
+                link = "https://play.google.com/store/apps/details?id=YOUR_APP_ID";
             }
             var request = new ShareTextRequest
             {
-                Uri = status,
+                Uri = link,
                 Title = "Share Victoria University App",
                 Text = "Download the latest latest Victoria University App and experience next generation digital campus"
             };
@@ -55,29 +55,27 @@ namespace teldera.Views
             }
             base.OnAppearing();
         }
-        protected async Task DirectoryDataLoader(string stat)
+        protected async Task DirectoryDataLoader(string category)
         {
 
-            using var GetHttps = new HttpClient();
+            using var client = new HttpClient();
 
             // Without internet access nothing is fetched and no alert is shown; callers then
             // display whatever list is already saved.
             if (Xamarin.Essentials.Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                string webmain = "-";
-
                 try
                 {
 
 
-                    webmain = MobileConfig.AppLink + String.Format("?act=directory&cat={0}", stat);
-                    var res1 = await GetHttps.GetStringAsync(webmain);
+                    var url = MobileConfig.AppLink + String.Format("?act=directory&cat={0}", category);
+                    var response = await client.GetStringAsync(url);
 
                     // A reply of "[]" counts as a failure, so the saved list from the previous
                     // fetch, possibly of the other category, stays in place.
-                    if (res1 != "[]")
+                    if (response != "[]")
                     {
-                        Xamarin.Essentials.Preferences.Set("directory_data", res1);
+                        Xamarin.Essentials.Preferences.Set("directory_data", response);
                         RefreshList();
                     }
                     else
@@ -88,9 +86,9 @@ namespace teldera.Views
 
 
                 }
-                catch (Exception g)
+                catch (Exception ex)
                 {
-                    await DisplayAlert("General Error!  ", g.Message ?? "", "Ok");
+                    await DisplayAlert("General Error!  ", ex.Message ?? "", "Ok");
 
                 }
             }

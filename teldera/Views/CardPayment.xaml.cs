@@ -26,7 +26,7 @@ namespace teldera.Views
 
         private async void cmdMyAccount_Clicked(object sender, EventArgs e)
         {
-            await Navigation.PushAsync((new Views.MyAccount()));
+            await Navigation.PushAsync(new MyAccount());
         }
 
         private async void cmdShare_Clicked(object sender, EventArgs e)

@@ -52,27 +52,25 @@ namespace teldera.Views
 
         protected async Task SendEnquiry()
         {
-            using HttpClient loginClient = new HttpClient();
+            using HttpClient client = new HttpClient();
             // Without internet access nothing is sent and no message is shown, so the tap does
             // nothing.
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                string strLook = "-";
-
                 try
                 {
                     // Each value is percent-encoded so that '&', '=' or spaces in the message or
                     // e-mail cannot split or add query parameters. Null text becomes an empty
                     // value rather than throwing.
-                    strLook = MobileConfig.AppLink + string.Format("?act=enquiry&sender_email={0}&message={1}&sender_name={2}", Uri.EscapeDataString(txtEmail.Text ?? ""), Uri.EscapeDataString(txtComments.Text ?? ""), Uri.EscapeDataString(Preferences.Get("myname", "-") ?? ""));
+                    var url = MobileConfig.AppLink + string.Format("?act=enquiry&sender_email={0}&message={1}&sender_name={2}", Uri.EscapeDataString(txtEmail.Text ?? ""), Uri.EscapeDataString(txtComments.Text ?? ""), Uri.EscapeDataString(Preferences.Get("myname", "-") ?? ""));
                     // The response body is shown to the user as-is; it is not parsed here.
-                    string jsonResult = await loginClient.GetStringAsync(strLook);
+                    string jsonResult = await client.GetStringAsync(url);
 
                     await DisplayAlert(MobileConfig.AppName, jsonResult, "OK");
                 }
-                catch (Exception ee)
+                catch (Exception ex)
                 {
-                    await DisplayAlert("General Error!  ", ee.Message ?? "", "Ok");
+                    await DisplayAlert("General Error!  ", ex.Message ?? "", "Ok");
                 }
 
             }

@@ -76,12 +76,11 @@ namespace teldera.Views
             /////// Check internet Connection
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                string url = "-";
                 try
                 {
                     
                     // reg is the stored username, or "-" if none has been saved.
-                    url = MobileConfig.AppLink + string.Format("?act=feesledger&reg={0}",Preferences.Get("username","-"));
+                    var url = MobileConfig.AppLink + string.Format("?act=feesledger&reg={0}",Preferences.Get("username","-"));
                     var response = await client.GetStringAsync(url);
 
                     // An empty JSON array counts as a failure and does not overwrite the cached
@@ -111,16 +110,16 @@ namespace teldera.Views
             try
             {
                 // With nothing cached, the "[]" default gives an empty list rather than null.
-                List<StudentLedgerModel> daList = new List<StudentLedgerModel>(JsonConvert.DeserializeObject<List<StudentLedgerModel>>(Preferences.Get("fees_data", "[]")));
-                lv_resultsList.FlowItemsSource = daList;
+                List<StudentLedgerModel> ledger = new List<StudentLedgerModel>(JsonConvert.DeserializeObject<List<StudentLedgerModel>>(Preferences.Get("fees_data", "[]")));
+                lv_resultsList.FlowItemsSource = ledger;
                
                
                  // The balance is read from the last entry, e.g. 3 entries use index 2. On an
                  // empty list lbl_balance keeps its previous text.
-                 int lastItem = daList.Count-1;
+                 int lastItem = ledger.Count-1;
                 if (lastItem >= 0)
                 {
-                    lbl_balance.Text = daList[lastItem].curr_balance;
+                    lbl_balance.Text = ledger[lastItem].curr_balance;
                 }
             }
             catch (Exception er)

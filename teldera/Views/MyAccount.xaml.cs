@@ -33,18 +33,18 @@ namespace teldera.Views
 
         private async void cmdShare_Clicked(object sender, EventArgs e)
         {
-            var strr = "";
+            var link = "";
 
             // Only Android gets a store link; on other platforms the share goes out with an empty
             // Uri.
             if (DeviceInfo.Platform.ToString() == "Android")
             {
-                strr = "https://play.google.com/store/apps/details?id=com.example.lakesidemobile";
+                link = "https://play.google.com/store/apps/details?id=com.example.lakesidemobile";
             }
 
             await Share.RequestAsync(new ShareTextRequest
             {
-                Uri = strr,
+                Uri = link,
                 Title = "Share Lakeside College App",
                 Text =
                     "Download the latest latest Lakeside College App and experience next generation digital campus"
@@ -79,10 +79,10 @@ namespace teldera.Views
 
         private async void cmdLogout_Clicked(object sender, EventArgs e)
         {
-            var confirmConfig = await UserDialogs.Instance.ConfirmAsync(
+            var confirmed = await UserDialogs.Instance.ConfirmAsync(
                 "You will loose all saved info. Proceed?", "Warning",
                 "Yes", "No");
-            if (confirmConfig == true)
+            if (confirmed)
             {
                 // Clears every saved preference, including the username and cached profile, before
                 // the process exits.
@@ -100,11 +100,10 @@ namespace teldera.Views
                 return;
             }
 
-            var uri = "-";
             try
             {
                 // Falls back to "-" when no username has been saved.
-                uri = MobileConfig.AppLink + String.Format("?act=studdata&reg={0}", Preferences.Get("username", "-"));
+                var uri = MobileConfig.AppLink + String.Format("?act=studdata&reg={0}", Preferences.Get("username", "-"));
 
                 var response = await _client.GetStringAsync(uri);
 

@@ -36,20 +36,18 @@ namespace teldera.Views
 
         async void cmdShare_Clicked(object sender, EventArgs e)
         {
-            var linkoftheAppAndroid = "";
-            var linktoUse = "";
+            var link = "";
 
             if (DeviceInfo.Platform.ToString() == "Android")
             {
-                linkoftheAppAndroid = "https://play.google.com/store/apps/details?id=com.example.lcmobile";
-                linktoUse = linkoftheAppAndroid;
+                link = "https://play.google.com/store/apps/details?id=com.example.lcmobile";
             }
 
             var message = new ShareTextRequest
             {
-                Uri = linktoUse,
+                Uri = link,
                 Title = "Share Lakeside College App",
-                Text = $"Download the latest latest Lakeside College App and experience next generation digital campus"
+                Text = "Download the latest latest Lakeside College App and experience next generation digital campus"
             };
             await Share.RequestAsync(message);
 
@@ -63,7 +61,7 @@ namespace teldera.Views
         {
             using (Acr.UserDialogs.UserDialogs.Instance.Loading("Loading..."))
             {
-                await ResultsDataLoader();
+                await RegistrationDataLoader();
                 // Runs even offline or after a failed fetch, so the list shows whatever was last
                 // cached in "reg_data".
                 RefreshList();
@@ -71,7 +69,7 @@ namespace teldera.Views
             base.OnAppearing();
         }
 
-        protected async System.Threading.Tasks.Task ResultsDataLoader()
+        protected async System.Threading.Tasks.Task RegistrationDataLoader()
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -79,8 +77,8 @@ namespace teldera.Views
                 {
                     // Without a saved username the query is sent with "-" as the registration
                     // value.
-                    var appLink = MobileConfig.AppLink + string.Format("?act=reghistory&reg={0}", Preferences.Get("username", "-"));
-                    var stringData = await _client.GetStringAsync(appLink);
+                    var url = MobileConfig.AppLink + string.Format("?act=reghistory&reg={0}", Preferences.Get("username", "-"));
+                    var stringData = await _client.GetStringAsync(url);
                     // An empty JSON array is not cached, so earlier cached rows stay on screen.
                     if(stringData != "[]")
                     {
@@ -106,8 +104,8 @@ namespace teldera.Views
             try
             {
                 // Defaults to "[]" so a first run with nothing cached shows an empty list.
-                var deserialisedData = Preferences.Get("reg_data", "[]");
-                var results = new List<RegistrationModel>(JsonConvert.DeserializeObject<List<RegistrationModel>>(deserialisedData));
+                var json = Preferences.Get("reg_data", "[]");
+                var results = new List<RegistrationModel>(JsonConvert.DeserializeObject<List<RegistrationModel>>(json));
                 lv_reghistory.FlowItemsSource = results;
             }
             catch (Exception ex)

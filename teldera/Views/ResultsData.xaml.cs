@@ -57,7 +57,7 @@ namespace teldera.Views
         {
             // The loading dialog is disposed only after both the fetch and the refresh finish, so
             // it stays up for the whole network call.
-            using (var dialog = UserDialogs.Instance.Loading("Loading..."))
+            using (UserDialogs.Instance.Loading("Loading..."))
             {
 
                 await ResultsDataLoader();
@@ -72,7 +72,6 @@ namespace teldera.Views
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                var result = "-";
                 try
                 {
                     string url = MobileConfig.AppLink + string.Format("?act=studresults&reg={0}",

@@ -161,14 +161,12 @@ namespace teldera.Views
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 //update needed data
-                string jsonurl = "-";
-
                 try
                 {
 
                     // The reg parameter comes from the "username" preference, not the "regno"
                     // saved by RefreshScreen.
-                    jsonurl = MobileConfig.AppLink + String.Format("?act=summarydata&reg={0}", Preferences.Get("username", "-"));
+                    string jsonurl = MobileConfig.AppLink + String.Format("?act=summarydata&reg={0}", Preferences.Get("username", "-"));
                     string Json_Result = await _client.GetStringAsync(jsonurl);
 
                     // Only a non-empty response replaces the cache, so an empty "[]" reply keeps
